@@ -68,7 +68,7 @@ namespace KNmPreliBD
             }
         }
         /// <summary>
-        /// Replaces the channel on every call without closing the previous one. The service
+        /// Aborts the previous channel and replaces it on every call. The service
         /// requires sessions, so any server-side session state tied to the old channel is not
         /// carried over.
         /// </summary>
@@ -76,6 +76,10 @@ namespace KNmPreliBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ValreviaDiscovery.ServiceWrapper<IKNmPreliWCF>(valueA, valueB).Channel;
         }
 
@@ -127,19 +131,9 @@ namespace KNmPreliBD
             }
             catch (System.TimeoutException e)
             {
-                // Unlike most other operations, a timeout here also reconnects and resends instead
-                // of reporting the inactivity message.
-                InicializaServer();
-                Data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (Data == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return Data;
-                }
+                // The server may already have applied the delta, so a timeout is reported with the
+                // inactivity message and not resent.
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -591,7 +585,8 @@ namespace KNmPreliBD
         }
 
         /// <summary>
-        /// Reconnects once on a communication error or timeout and resends the same SQL request.
+        /// Reconnects once on a communication error and resends the same SQL request. A timeout is
+        /// reported with the inactivity message.
         /// </summary>
         public int EjecutarSQL(Object pDataIN, out Object pDataOUT, out string pStError)
         {
@@ -620,12 +615,8 @@ namespace KNmPreliBD
             }
             catch (System.TimeoutException e)
             {
-                InicializaServer();
-                object[] q = (object[])pDataIN;
-                object[] pathDataout;
-                int h = com.EjecutarSQL(q, out pathDataout, out pStError);
-                pDataOUT = pathDataout;
-                return h;
+                // The server may already have run the request, so it is not resent.
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

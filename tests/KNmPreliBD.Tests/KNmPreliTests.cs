@@ -222,16 +222,27 @@ namespace KNmPreliBD.Tests
             IKNmPreli reconnecting = Login(preli);
             IKNmPreli generic = Login(new KNmPreli());
             IKNmPreli procesar = Login(new KNmPreli());
+            IKNmPreli sql = Login(new KNmPreli());
+            KNmPreli applying = new KNmPreli();
+            Login(applying);
             host.Abort();
             host = KNmPreliWCF.Program.Start(port);
             object data;
             string error;
 
             // The replayed login travels on the new session, or the stand-in would refuse the call.
-            Assert.Equal(1, reconnecting.EjecutarSQL(new object[] { "SELECT 1" }, out data, out error));
-            Assert.Equal(new object[] { "SELECT 1" }, (object[])data);
+            Assert.Equal(1, reconnecting.Progreso(new object[] { "P1" }, out data, out error));
+            Assert.Equal(new object[] { "P1" }, (object[])data);
 
             COMException e = Assert.Throws<COMException>(() => generic.Generic(new object[] { "x" }, out data));
+            Assert.Contains("El tiempo de inactividad ha sido superado", e.Message);
+
+            // Under Mono the first call on the old channel times out: a write is reported, not resent.
+            e = Assert.Throws<COMException>(() => sql.EjecutarSQL(new object[] { "UPDATE X" }, out data, out error));
+            Assert.Contains("El tiempo de inactividad ha sido superado", e.Message);
+            int errorCount;
+            object ownerData = "";
+            e = Assert.Throws<COMException>(() => ((IAppServer)applying).AS_ApplyUpdates("dspLost", new byte[] { 1 }, 0, out errorCount, ref ownerData));
             Assert.Contains("El tiempo de inactividad ha sido superado", e.Message);
 
             Assert.Equal(0, procesar.Procesar(new object[] { "P1" }, out data, out error));

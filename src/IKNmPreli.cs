@@ -10,7 +10,7 @@ namespace KNmPreliBD
     [ComVisible(true), System.Runtime.InteropServices.GuidAttribute("FA770351-EE67-425A-916F-3C1EFA02EAC2")]
     public interface IKNmPreli
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string service);
         /// <summary>
         /// Returns the service's code. A return of 1 is treated as a failed login when the library
         /// reconnects.

@@ -47,8 +47,8 @@ namespace KNmPreliBD
         /// Kept so InicializaServer can rebuild the channel with the same values passed to
         /// Set_Appserver.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_server;
+        string g_service;
 
         /// <summary>
         /// Rebuilds the channel, then replays the last login. The order matters because the login
@@ -59,7 +59,7 @@ namespace KNmPreliBD
         private void InicializaServer()
         {
             // Inicialización de Item
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
 
             // Inicialización de la Sesión
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -72,15 +72,15 @@ namespace KNmPreliBD
         /// requires sessions, so any server-side session state tied to the old channel is not
         /// carried over.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string service)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = server;
+            g_service = service;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ValreviaDiscovery.ServiceWrapper<IKNmPreliWCF>(valueA, valueB).Channel;
+            com = new ValreviaDiscovery.ServiceWrapper<IKNmPreliWCF>(server, service).Channel;
         }
 
         /// <summary>

@@ -533,9 +533,7 @@ namespace KNmPreliBD
             {
                 object[] q = (object[])pDataIN;
 
-                int retGeneracion = com.GenerarRMT(q);
-
-                return retGeneracion;
+                return com.GenerarRMT(q);
             }
             catch (FaultException e)
             {
@@ -731,7 +729,7 @@ namespace KNmPreliBD
 
                 else
                 {
-                    ((ICommunicationObject)((IClientChannel)com)).Close();
+                    ((IClientChannel)com).Close();
                 }
             }
         }
